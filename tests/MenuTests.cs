@@ -45,6 +45,8 @@ public class MenuTests : Game
 		Assert.True(Drawn("Label (115, 55, 100, 100) Ann"));
 		Assert.True(Drawn("DrawTexture (205, 5, 100, 100) star"));
 		Assert.True(Drawn("Label (315, 55, 100, 100) 7"));
+		Load("Level1");
+		Assert.Equal(1, phpPrefs.values["lastplayed"]);
 	}
 
 	[Fact]
