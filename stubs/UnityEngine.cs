@@ -232,7 +232,7 @@ namespace UnityEngine
 	public enum KeyCode { Escape = 27 }
 	public static class Input { public static bool GetKeyDown(KeyCode key) => Host.keys.Contains(key); }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
