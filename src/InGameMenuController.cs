@@ -261,21 +261,20 @@ public class InGameMenuController : MonoBehaviour {
 				if(Screen.width>=1280)
 					star_scale	=	2;
 				
-				// The x start is computed with the unscaled star width and each step is width plus
-				// 30, so with a star 64 wide the row starts at (Screen.width - 282) / 2.
-				Rect starpos = new Rect ( (Screen.width-3*(star.width+30))/2, boxRect1.y+boxRect1.height+30, star.width*star_scale, star.height*star_scale);
+				// Each step is the scaled star width plus 30, and the row of three is centred.
+				Rect starpos = new Rect ( (Screen.width-3*(star.width*star_scale+30))/2, boxRect1.y+boxRect1.height+30, star.width*star_scale, star.height*star_scale);
 				
 				for(int k=0; k<thePlayer.SCORE; k++)
 				{
 					GUI.DrawTexture(starpos,star, ScaleMode.ScaleToFit, true);
-					starpos.x += star.width+30;
+					starpos.x += star.width*star_scale+30;
 				}
 				// Grey stars fill the row up to three, so a SCORE of 1 draws one gold star and two
 				// grey ones.
 				for(int k=thePlayer.SCORE; k<3; k++)
 				{
 					GUI.DrawTexture(starpos,star_grey, ScaleMode.ScaleToFit, true);
-					starpos.x += star.width+30;
+					starpos.x += star.width*star_scale+30;
 				}
 				
 			}

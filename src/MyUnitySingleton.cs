@@ -13,9 +13,6 @@ public class MyUnitySingleton : MonoBehaviour {
 
 	void Awake(){
         Debug.Log(" >>> music singleton awaking ");
-        // This runs before the duplicate check, so any copy that wakes while Music is 1 starts its
-        // own source.
-        if (playerData.Music == 1) Play();
 
 		// Only the first instance survives scene loads; later copies destroy their whole
 		// GameObject.
@@ -24,6 +21,7 @@ public class MyUnitySingleton : MonoBehaviour {
 		} else {
 			instance = this;
 			DontDestroyOnLoad (this.gameObject);
+			if (playerData.Music == 1) Play();
 		}
 	}
 
