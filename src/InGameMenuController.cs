@@ -102,7 +102,7 @@ public class InGameMenuController : MonoBehaviour {
 		delayOnShowResults	= 2;	
 		
 		// Yields 1 for levels 0 to 4 and 2 from level 5 on, because the result is clamped at 2.
-		int _scoreGoal = (int)(actualLevel/5+1);
+		int _scoreGoal = actualLevel/5+1;
 		if(_scoreGoal>2)
 			_scoreGoal = 2;
 		
@@ -114,15 +114,15 @@ public class InGameMenuController : MonoBehaviour {
 		
 		Debug.Log("fluf2save: "+pathToRescueFile);
 		
-		TextAsset tadrf = Resources.Load(pathToRescueFile) as TextAsset;
-		// Falls back to the English text, and if that is also absent tadrf.text throws below.
-		if(tadrf == null) // most likely the text file for given language does not exist
+		TextAsset rescueFile = Resources.Load(pathToRescueFile) as TextAsset;
+		// Falls back to the English text, and if that is also absent rescueFile.text throws below.
+		if(rescueFile == null) // most likely the text file for given language does not exist
 		{
 			pathToRescueFile = "LOCALIZED/TEXTS/ENG/rescue_"+att.MINIMUM_TARGET;
-			tadrf = Resources.Load(pathToRescueFile) as TextAsset;
+			rescueFile = Resources.Load(pathToRescueFile) as TextAsset;
 		}
 		
-		rescue_txt = tadrf.text;
+		rescue_txt = rescueFile.text;
 	
 		Debug.Log("actual level: "+actualLevel);
 	
@@ -201,8 +201,7 @@ public class InGameMenuController : MonoBehaviour {
 		
 		GUI.skin = skin;
 		
-		var button_size = new float();
-		button_size = playbutton.height;
+		float button_size = playbutton.height;
 		
 		float scalefactor = 1;
 		// Widths of 1920 and up give 2x, 1280 to 1919 give 1.8x, 700 to 1279 give 1.3x, and
@@ -308,8 +307,8 @@ public class InGameMenuController : MonoBehaviour {
 				playerData.constructMode=false;
 				grid.SetActive(false);
 				
-				Component gl	=	GetComponent("CameraScrolling");
-				gl.SendMessage("SetTarget", targets[0]);
+				Component cameraScrolling	=	GetComponent("CameraScrolling");
+				cameraScrolling.SendMessage("SetTarget", targets[0]);
 				
 				// Pause(false) brings gravity in at (0, -20, 0).
 				Tip.enabled = true;
@@ -397,18 +396,18 @@ public class InGameMenuController : MonoBehaviour {
 	
 	private void showToolsAction(bool show)
 	{
-		Component gl	=	GetComponent("CameraScrolling");
+		Component cameraScrolling	=	GetComponent("CameraScrolling");
 		
 		playerData.showTools = show;
 		
 		if(show)
 		{
-			gl.SendMessage("SetTarget", targets[1]);
+			cameraScrolling.SendMessage("SetTarget", targets[1]);
 			grid.SetActive(false);
 		}
 		else
 		{	
-			gl.SendMessage("SetTarget", targets[0]);
+			cameraScrolling.SendMessage("SetTarget", targets[0]);
 			grid.SetActive(true);
 		}
 	}
@@ -443,8 +442,8 @@ public class InGameMenuController : MonoBehaviour {
 		
 		grid.SetActive(false);
 		
-		Component gl	=	GetComponent("CameraScrolling");
-		gl.SendMessage("SetTarget", targets[0]);
+		Component cameraScrolling	=	GetComponent("CameraScrolling");
+		cameraScrolling.SendMessage("SetTarget", targets[0]);
 	}
 	
 	/// <summary>
@@ -492,27 +491,26 @@ public class InGameMenuController : MonoBehaviour {
 		
 		string pathTofbfeed = "LOCALIZED/TEXTS/"+lang+"/"+"fbfeed";
 		Debug.Log("loading FB text: "+pathTofbfeed);
-		TextAsset temp = Resources.Load(pathTofbfeed) as TextAsset;
+		TextAsset fbfeedFile = Resources.Load(pathTofbfeed) as TextAsset;
 		
-		if(temp==null) // most likely the text file for given language does not exist
+		if(fbfeedFile==null) // most likely the text file for given language does not exist
 		{
 			pathTofbfeed = "LOCALIZED/TEXTS/ENG/fbfeed";
-			temp = Resources.Load(pathTofbfeed) as TextAsset;
+			fbfeedFile = Resources.Load(pathTofbfeed) as TextAsset;
 		}
 		
 		// The localized template gets {0} as the score and {1} as the last played level.
-		var FParams	= string.Format(temp.text, thePlayer.SCORE.ToString(),CloudPrefs.GetInt("lastplayed"));
-		Debug.Log("... posting to facebook ..."+FParams);
+		string caption	= string.Format(fbfeedFile.text, thePlayer.SCORE.ToString(),CloudPrefs.GetInt("lastplayed"));
+		Debug.Log("... posting to facebook ..."+caption);
 		
 		
 		
-		string F_CAPTION	=	FParams;
 
 		Facebook.Unity.FB.FeedShare(
             string.Empty,															
             new System.Uri("http://apps.facebook.com/fluffycraft/?challenge_brag="+(Facebook.Unity.FB.IsLoggedIn ? Facebook.Unity.AccessToken.CurrentAccessToken.UserId : "guest")),	
             "FluffyCraft",																	
-            F_CAPTION,																	
+            caption,																	
             string.Empty,													
             new System.Uri("http://media.example/games/fluffycraft/images/icona.png"),									
             string.Empty																	
