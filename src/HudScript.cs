@@ -23,7 +23,7 @@ public class HudScript : MonoBehaviour {
 			{
 				GetComponent<GUIText>().text = "";
 			}else if (thePlayer.HIGHSCORE > 0) {
-				GetComponent<GUIText>().text = "HIGHSCORE: " + thePlayer.HIGHSCORE + "\nSCORE: " + thePlayer.SCORE;;
+				GetComponent<GUIText>().text = "HIGHSCORE: " + thePlayer.HIGHSCORE + "\nSCORE: " + thePlayer.SCORE;
 			}else{
 				GetComponent<GUIText>().text = "SCORE: " + thePlayer.SCORE; 
 			}

@@ -63,15 +63,15 @@ public class MainMenuController : MonoBehaviour {
 		string lang = locale.Call<string>("getISO3Language");
 		
 		string pathToCreditsFile = "LOCALIZED/TEXTS/"+lang+"/"+"credits";
-		TextAsset temp = Resources.Load(pathToCreditsFile) as TextAsset;
+		TextAsset creditsFile = Resources.Load(pathToCreditsFile) as TextAsset;
 		
-		if(temp==null) // most likely the text file for given language does not exist
+		if(creditsFile==null) // most likely the text file for given language does not exist
 		{
 			pathToCreditsFile = "LOCALIZED/TEXTS/ENG/credits";
-			temp = Resources.Load(pathToCreditsFile) as TextAsset;
+			creditsFile = Resources.Load(pathToCreditsFile) as TextAsset;
 		}
 		
-		// Loads the chosen file again instead of reusing temp, and if no English credits exist
+		// Loads the chosen file again instead of reusing creditsFile, and if no English credits exist
 		// either, .text throws.
 		credits			=	(Resources.Load(pathToCreditsFile) as TextAsset).text;
 		
