@@ -169,7 +169,7 @@ public class CloudPrefs : MonoBehaviour
         }
         else
         {
-            char[] unlocked = CloudPrefs.GetString("unlocked").ToString().ToCharArray();
+            char[] unlocked = CloudPrefs.GetString("unlocked").ToCharArray();
             int[] ret = new int[unlocked.Length];
 
             for (int i = 0; i < unlocked.Length; i++)
@@ -193,23 +193,23 @@ public class CloudPrefs : MonoBehaviour
     /// Entries must be -1 or 0 to 9 to round-trip, because decoding reads a single character per
     /// entry.
     /// </summary>
-    public static void encodeUNLOCKED(int[] _u)
+    public static void encodeUNLOCKED(int[] unlocked)
     {
-        System.Text.StringBuilder cnv = new System.Text.StringBuilder();
+        StringBuilder encoded = new StringBuilder();
 
-        for (int i = 0; i < _u.Length; i++)
+        for (int i = 0; i < unlocked.Length; i++)
         {
-            if (_u[i] == -1)
+            if (unlocked[i] == -1)
             {
-                cnv.Append("E");
+                encoded.Append("E");
             }
             else
             {
-                cnv.Append(_u[i]);
+                encoded.Append(unlocked[i]);
             }
         }
 
-        CloudPrefs.SetString("unlocked", cnv.ToString());
+        CloudPrefs.SetString("unlocked", encoded.ToString());
     }
 
     public static void doSync()
